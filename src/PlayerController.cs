@@ -84,6 +84,7 @@ public class PlayerController : MonoBehaviour
             secondsSinceLastShot += Time.deltaTime;
             secondsSinceLastStun += Time.deltaTime;
 
+            UpdateAiming();
             UpdateMovement();
         }
 
