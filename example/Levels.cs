@@ -182,7 +182,7 @@ public static class Levels
         bullet.AddComponent<Rigidbody>();
         Box(bullet, 8, 8, true);
         bullet.AddComponent<BulletComponent>();
-        Engine.AddPrefab("Assets/Prefabs/Bullet.prefab", bullet);
+        Engine.AddPrefab("Bullet", bullet);
     }
 
     static string Colour(Player p) => p.ToString().ToLower();

@@ -26,16 +26,16 @@ public class PaintTracker : MonoBehaviour
                   GameObject gameObject = new GameObject();
                   instance = gameObject.AddComponent<PaintTracker>();
                   ((GameObject)gameObject).name = "(singleton) " + typeof(PaintTracker).ToString();
+                }
 
-                  // Painters and tiles are gathered only when no PaintTracker exists in the scene,
-                  // and only on first access. Players spawned later are not picked up.
-                  instance.m_Painters = FindObjectsOfType<TilePainter>();
-                  instance.m_AllTiles = FindObjectsOfType<ColourTile>();
+                // Painters and tiles are gathered on first access, whether the PaintTracker was
+                // found in the scene or made here. Players spawned later are not picked up.
+                instance.m_Painters = FindObjectsOfType<TilePainter>();
+                instance.m_AllTiles = FindObjectsOfType<ColourTile>();
 
-                  foreach(TilePainter p in instance.m_Painters)
-                  {
-                      instance.m_PlayerScores[p] = new List<ColourTile>();
-                  }
+                foreach(TilePainter p in instance.m_Painters)
+                {
+                    instance.m_PlayerScores[p] = new List<ColourTile>();
                 }
             }
             

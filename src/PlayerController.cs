@@ -51,7 +51,7 @@ public class PlayerController : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        Bullet = (GameObject)Resources.LoadAssetAtPath("Assets/Prefabs/Bullet.prefab", typeof(GameObject));
+        Bullet = (GameObject)Resources.Load("Bullet", typeof(GameObject));
         
         Anim = GetComponent<tk2dSpriteAnimator>();  
         m_Painter = GetComponent<TilePainter>();

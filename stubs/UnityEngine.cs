@@ -254,8 +254,6 @@ namespace UnityEngine
     public static class Resources
     {
         public static Object Load(string path, Type systemTypeInstance) => Engine.prefabs.GetValueOrDefault(path);
-
-        public static Object LoadAssetAtPath(string assetPath, Type type) => Engine.prefabs.GetValueOrDefault(assetPath);
     }
 
     public struct LayerMask

@@ -363,6 +363,10 @@ public class JobTests
     public void PaintTrackerLeaderTiesToTheEarliestPainterAndFollowsAMovedTile()
     {
         Join(2);
+        Application.LoadLevel(2);
+        Run(0.02f);
+        // A PaintTracker placed in the level gathers the painters and tiles as a made one does.
+        new GameObject("PaintTracker").AddComponent<PaintTracker>();
         Run(0.02f);
         PaintTracker tracker = PaintTracker.Instance;
         TilePainter blue = Part<TilePainter>("Blue"), green = Part<TilePainter>("Green");
