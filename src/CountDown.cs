@@ -27,7 +27,7 @@ public class CountDown : MonoBehaviour
                 {
                   GameObject gameObject = new GameObject();
                   instance = gameObject.AddComponent<CountDown>();
-                  ((GameObject)gameObject).name = "(singleton) " + typeof(CountDown).ToString();
+                  gameObject.name = "(singleton) " + typeof(CountDown).ToString();
                 }
             }
             

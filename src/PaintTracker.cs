@@ -25,7 +25,7 @@ public class PaintTracker : MonoBehaviour
                 {
                   GameObject gameObject = new GameObject();
                   instance = gameObject.AddComponent<PaintTracker>();
-                  ((GameObject)gameObject).name = "(singleton) " + typeof(PaintTracker).ToString();
+                  gameObject.name = "(singleton) " + typeof(PaintTracker).ToString();
                 }
 
                 // Painters and tiles are gathered on first access, whether the PaintTracker was
@@ -61,7 +61,7 @@ public class PaintTracker : MonoBehaviour
         if (newOwner != null)
         {
             m_PlayerScores[newOwner].Add(tile); 
-            Roundmanager.Instance.TileColoured((newOwner).GetComponent<PlayerController>().m_Player);
+            Roundmanager.Instance.TileColoured(newOwner.GetComponent<PlayerController>().m_Player);
        }
     }
 

@@ -24,7 +24,7 @@ public class Roundmanager : MonoBehaviour
                 {
                   GameObject gameObject = new GameObject();
                   instance = gameObject.AddComponent<Roundmanager>();
-                  ((GameObject)gameObject).name = "(singleton) " + typeof(Roundmanager).ToString();
+                  gameObject.name = "(singleton) " + typeof(Roundmanager).ToString();
 
                   // Kept across scene loads so tallies reach later levels and Results.
                   DontDestroyOnLoad(gameObject);

@@ -8,7 +8,7 @@ public class UIBar : MonoBehaviour
 	void Start ()
 	{
         m_BarSprite = GetComponent<tk2dSprite>();
-        int playerCount = (int)PaintTracker.Instance.GetPlayerCount();
+        int playerCount = PaintTracker.Instance.GetPlayerCount();
         // For example, two players selects the sprite named UIbar_2UP.
         string sprite = "UIbar_" + playerCount + "UP";
         m_BarSprite.SetSprite(sprite);
