@@ -54,8 +54,6 @@ public class GameFlow : MonoBehaviour {
 
                 player.name = p.ToString();
 
-                PlayerController controller = player.GetComponent<PlayerController>();
-                
                 m_AllPlayers[p] = player.GetComponent<TilePainter>();            
             }
             else
