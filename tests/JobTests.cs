@@ -77,7 +77,7 @@ public class JobTests
     static T Part<T>(string path) where T : Component => Named(path).GetComponent<T>();
 
     [Fact]
-    public void J1_APressJoinsTheFirstFreePlayerAndShowsItsPad()
+    public void APressJoinsTheFirstFreePlayerAndShowsItsPad()
     {
         Pad("One connect", "Two connect", "Two A 1");
         Run(0.1f);
@@ -97,7 +97,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_BOrADisconnectDropsEveryJoin()
+    public void BOrADisconnectDropsEveryJoin()
     {
         Pad("One connect", "Two connect", "One A 1", "Two A 1");
         Run(0.1f);
@@ -118,7 +118,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_BackQuitsFromAGameLevel()
+    public void BackQuitsFromAGameLevel()
     {
         Join(2);
         Pad("Three connect");
@@ -130,7 +130,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_EnoughPlayersCountDownAndStartTheMatchAfreshAndALeaveRestartsTheCount()
+    public void EnoughPlayersCountDownAndStartTheMatchAfreshAndALeaveRestartsTheCount()
     {
         Roundmanager.Instance.WonRound(Player.Red);
         Pad("One connect", "Two connect", "One A 1", "Two A 1");
@@ -152,7 +152,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_ALevelSpawnsTheJoinedPlayersAndCountsDownBeforePlay()
+    public void ALevelSpawnsTheJoinedPlayersAndCountsDownBeforePlay()
     {
         Join(3);
         Pad("One left 1 0");
@@ -187,7 +187,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_TheLeftStickAcceleratesTurnsAndStepsThenItsReleaseSlowsDown()
+    public void TheLeftStickAcceleratesTurnsAndStepsThenItsReleaseSlowsDown()
     {
         Play(2);
         Rigidbody blue = Part<Rigidbody>("Blue");
@@ -211,7 +211,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_AHeldRightStickFiresAfterAimingAndTheBulletStunsAnotherPlayer()
+    public void AHeldRightStickFiresAfterAimingAndTheBulletStunsAnotherPlayer()
     {
         Play(2);
         Rigidbody blue = Part<Rigidbody>("Blue"), green = Part<Rigidbody>("Green");
@@ -256,7 +256,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_EnteringATilePaintsItAndMovesItToItsNewOwner()
+    public void EnteringATilePaintsItAndMovesItToItsNewOwner()
     {
         Play(2);
         TilePainter blue = Part<TilePainter>("Blue"), green = Part<TilePainter>("Green");
@@ -278,7 +278,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_TheLeaderAtTenPercentIsPunchedLitAndVibrated()
+    public void TheLeaderAtTenPercentIsPunchedLitAndVibrated()
     {
         Play(2);
         Pad("One left 1 0");
@@ -299,7 +299,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_TheClockCountsAfterTheCountdownAndWarnsEachSecond()
+    public void TheClockCountsAfterTheCountdownAndWarnsEachSecond()
     {
         Join(2);
         tk2dTextMesh clock = Part<tk2dTextMesh>("HUD/Clock");
@@ -318,7 +318,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_AtZeroTheLeaderWinsTheRoundAndTheNextLevelLoads()
+    public void AtZeroTheLeaderWinsTheRoundAndTheNextLevelLoads()
     {
         Play(2);
         Pad("Two left 1 0");
@@ -400,7 +400,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_ResultsShowTheChampionAndTalliesAndAReturnsAfterTheMinimumTime()
+    public void ResultsShowTheChampionAndTalliesAndAReturnsAfterTheMinimumTime()
     {
         Join(2);
         for (int i = 0; i != 3; i++)
@@ -422,7 +422,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_TheTitleWigglesAlongX()
+    public void TheTitleWigglesAlongX()
     {
         Transform title = Part<Transform>("Title");
         Assert.True(Run(1f, () => title.position.x != 0f) > 0);
